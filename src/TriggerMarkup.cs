@@ -1,0 +1,267 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using AutoMate.Constructs.v11;
+using AutoMate.Triggers;
+
+namespace AutoMate.Triggers
+{
+	public class TriggerMarkup
+	{
+		public const string TrueValue = "YES";
+		public const string FalseValue = "NO";
+
+		private TriggerMarkup()
+		{
+			P = new Dictionary<string, string>(StringComparer.InvariantCultureIgnoreCase);
+		}
+
+		/// <summary>
+		/// ParseMarkup lowercases the root element name into TriggerId, and GetMarkup writes the
+		/// element and attribute names back in upper case. Attribute names are matched without
+		/// regard to case.
+		/// </summary>
+		internal static TriggerMarkup CreateFromXml(string markupXml)
+		{
+			TriggerMarkup instance = new TriggerMarkup();
+			instance.ParseMarkup(markupXml);
+			return instance;
+		}
+
+		internal static TriggerMarkup CreateFromTriggerId(string triggerId)
+		{
+			TriggerMarkup instance = new TriggerMarkup();
+			instance.TriggerId = triggerId;
+			return instance;
+		}
+
+		protected void ParseMarkup(string markup)
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml(markup);
+			XmlElement element = doc.DocumentElement;
+			TriggerId = element.Name.ToLower();
+			foreach (XmlAttribute attribute in element.Attributes)
+				P[attribute.Name] = attribute.Value;
+		}
+
+		public string GetMarkup()
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml("<" + TriggerId.ToUpperInvariant() + "/>");
+			XmlElement element = doc.DocumentElement;
+			foreach (KeyValuePair<string, string> pair in P)
+			{
+				var attr = doc.CreateAttribute(pair.Key.ToUpperInvariant());
+				attr.Value = pair.Value;
+				element.Attributes.Append(attr);
+			}
+
+			return element.OuterXml;
+		}
+
+		public string TriggerId { get; private set; }
+		public Trigger Trigger { get; internal set; }
+
+		protected Dictionary<string, string> P { get; set; }
+
+		public virtual bool Has(string name)
+		{
+			return P.ContainsKey(name);
+		}
+
+		public virtual void Unset( string name )
+		{
+			if ( this.Has( name ))
+				P.Remove(name);
+		}
+		
+		/// <summary>
+		/// A missing attribute throws when allowWhitespace is false and gives an empty string when
+		/// it is true.
+		/// </summary>
+		public virtual string GetString(string name, bool allowWhitespace)
+		{
+			if (!this.Has(name))
+			{
+				if (!allowWhitespace)
+					throw new MissingRequiredParameterException(name);
+				else
+					return string.Empty;
+			}
+
+			return P[name];
+		}
+
+		public virtual string GetString(string name, string defValue)
+		{
+			if (!this.Has(name))
+				return defValue;
+			return P[name];
+		}
+
+		public virtual T GetEnum<T>(string name)
+		{
+			return GetEnum<T>(name, false);
+		}
+
+		private T GetEnum<T>(string name, bool required)
+		{
+			return GetEnum<T>(name, (IConvertible)EnumExtension.GetDefault<T>(), required);
+		}
+
+
+		public virtual T GetEnum<T>(string name, IConvertible defaultValue)
+		{
+			return GetEnum<T>(name, defaultValue, false);
+		}
+
+		/// <summary>
+		/// A present but unrecognized value yields the enum's first-declared member, not
+		/// defaultValue.
+		/// </summary>
+		private T GetEnum<T>(string name, IConvertible defaultValue, bool required)
+		{
+			if (!this.Has(name))
+			{
+				if (required)
+					throw new MissingRequiredParameterException(name);
+				return (T)defaultValue;
+			}
+
+			string val = this.GetString(name);
+
+			return EnumExtension.GetFromParameter<T>(val);
+		}
+
+		public virtual bool GetBoolean(string name)
+		{
+			return this.GetBoolean(null, name, false);
+		}
+
+		public virtual bool GetBoolean(string name, bool reverse)
+		{
+			return this.GetBoolean(null, name, reverse);
+		}
+
+		public virtual bool GetBoolean(ITriggerContext context, string name)
+		{
+			return this.GetBoolean(context, name, false);
+		}
+		
+		/// <summary>
+		/// A missing attribute returns reverse. A value other than YES/NO, compared ignoring case,
+		/// throws only under a runtime context and otherwise returns reverse.
+		/// </summary>
+		public virtual bool GetBoolean(ITriggerContext context, string name, bool reverse)
+		{
+			var val = this.GetString(name, (string)null);
+			if (val == null)
+				return reverse;
+
+			if (string.Equals(FalseValue, val, StringComparison.OrdinalIgnoreCase))
+				return false;
+
+			if (string.Equals(TrueValue, val, StringComparison.OrdinalIgnoreCase))
+				return true;
+
+			if (context is ITriggerRuntimeContext)
+				throw new FormatException(name);
+			else
+				return reverse;
+		}
+
+		public virtual int GetInt(string name)
+		{
+			if (!this.Has(name))
+				throw new MissingRequiredParameterException(name);
+			
+			int res;
+			if (!int.TryParse(this.GetString(name), out res))
+				throw new FormatException(name);
+			return res;
+		}
+
+		/// <summary>
+		/// A missing or unparseable value returns defValue. The single-argument GetInt throws in
+		/// both cases.
+		/// </summary>
+		public virtual int GetInt(string name, int defValue)
+		{
+			if (!this.Has(name))
+				return defValue;
+
+			int res;
+			if (!int.TryParse(this.GetString(name), out res))
+				return defValue;
+
+			return res;
+		}
+
+		public virtual string GetString(string name)
+		{
+			return this.GetString(name, true);
+		}
+
+		/// <summary>
+		/// Null or whitespace values remove the attribute unless writeWhitespace is set.
+		/// </summary>
+		public virtual void Set(string name, string value, bool writeWhitespace)
+		{
+			this.Unset(name);
+			if(writeWhitespace || !String.IsNullOrWhiteSpace(value))
+				P[name] = value;
+		}
+
+		/// <summary>
+		/// Writes only the non-default state: YES when reverse is false, NO when it is true. The
+		/// default state leaves any existing value in place.
+		/// </summary>
+		public virtual void Set(string name, bool value, bool reverse)
+		{
+			if (reverse)
+			{
+				if (!value)
+					this.Set(name, FalseValue);
+			}
+			else
+			{
+				if (value)
+					this.Set(name, TrueValue);
+			}
+		}
+
+		/// <summary>
+		/// When writeDefault is false, the first-declared member is left out of the markup, which
+		/// matches GetEnum's fallback on read.
+		/// </summary>
+		public virtual void Set(string name, Enum enumValue, bool writeDefault)
+		{
+			this.Unset(name);
+			if (writeDefault || !enumValue.IsFirst())
+				this.Set(name, enumValue.GetParameter());
+		}
+
+		public virtual void Set(string name, Enum enumValue)
+		{
+			this.Set(name, enumValue, true);
+		}
+
+		public virtual void Set(string name, int value)
+		{
+			this.Set(name, value.ToString());
+		}
+
+		public virtual void Set(string name, string value)
+		{
+			this.Set(name, value, true);
+		}
+
+		public virtual void Set(string name, bool value)
+		{
+			this.Set(name, value, false);
+		}
+	}
+}
