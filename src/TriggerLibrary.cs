@@ -97,18 +97,19 @@ namespace AutoMate.Triggers
 			return (TriggerConstruct)Activator.CreateInstance(attribute.Construct);
 		}
 
-		public AmlTagline CreateTagline(Trigger trigger)
+		public TriggerMarkup CreateTagline(Trigger trigger)
 		{
 			string id = GetTag(trigger);
 			if (id == null)
 				return null;
-			return new AmlTagline(id);
+			TriggerMarkup tagline = TriggerMarkup.CreateFromTriggerId(id);
+			tagline.Trigger = trigger;
+			return tagline;
 		}
 
 		public IBinder CreateAndInitializeBinder(string aml)
 		{
-			AmlTagline tagline = new AmlTagline();
-			tagline.ParseAml(aml);
+			TriggerMarkup tagline = TriggerMarkup.CreateFromXml(aml);
 
 			IBinder binder = this.CreateAndInitializeBinder(tagline);
 			if (binder == null)
@@ -137,12 +138,13 @@ namespace AutoMate.Triggers
 			return binder;
 		}
 
-		public IBinder CreateAndInitializeBinder(AmlTagline tagline)
+		public IBinder CreateAndInitializeBinder(TriggerMarkup tagline)
 		{
-			if (!TriggerMap.ContainsKey(tagline.Id))
+			if (!TriggerMap.ContainsKey(tagline.TriggerId))
 				return null;
 
-			Trigger trigger = TriggerMap[tagline.Id];
+			Trigger trigger = TriggerMap[tagline.TriggerId];
+			tagline.Trigger = trigger;
 			Type type = trigger.GetType();
 			TriggerAttribute attribute = (TriggerAttribute)type.GetCustomAttributes(typeof(TriggerAttribute), false).FirstOrDefault();
 			if (attribute.Binder == null)
@@ -167,14 +169,15 @@ namespace AutoMate.Triggers
 
 			// Starts from an empty tagline that carries only the id, so the binder loads its
 			// defaults rather than stored values.
-			AmlTagline tagline = new AmlTagline(trigger.SupportedAmlId);
+			TriggerMarkup tagline = TriggerMarkup.CreateFromTriggerId(trigger.SupportedAmlId);
+			tagline.Trigger = trigger;
 			IBinder binder = (IBinder)System.Activator.CreateInstance(attribute.Binder);
 			binder.Suite = Suite;
 			binder.Load(tagline);
 			return binder;
 		}
 
-		public AmlTagline CreateAndInitializeTagline(IBinder binder)
+		public TriggerMarkup CreateAndInitializeTagline(IBinder binder)
 		{
 			return this.CreateTagline(binder, true);
 		}
@@ -183,14 +186,15 @@ namespace AutoMate.Triggers
 		/// With copyContents false the tagline carries only the trigger id, and the binder's
 		/// settings are not written.
 		/// </summary>
-		public AmlTagline CreateTagline(IBinder binder, bool copyContents)
+		public TriggerMarkup CreateTagline(IBinder binder, bool copyContents)
 		{
 			if (binder == null || !BinderMap.ContainsKey(binder.GetType()))
 				return null;
 
 			Trigger trigger = BinderMap[binder.GetType()];
 			string id = GetTag(trigger);
-			AmlTagline tagline = new AmlTagline(id);
+			TriggerMarkup tagline = TriggerMarkup.CreateFromTriggerId(id);
+			tagline.Trigger = trigger;
 			if (copyContents)
 				binder.Save(tagline);
 			return tagline;
@@ -225,8 +229,8 @@ namespace AutoMate.Triggers
 			if (binder2 == null || binder1.GetType() != binder2.GetType())
 				return false;
 
-			AmlTagline markup1 = CreateTagline(binder1, true);
-			AmlTagline markup2 = CreateTagline(binder2, true);
+			TriggerMarkup markup1 = CreateTagline(binder1, true);
+			TriggerMarkup markup2 = CreateTagline(binder2, true);
 			return string.Equals(markup1.GetMarkup(), markup2.GetMarkup());
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Xml;
@@ -8,7 +9,7 @@ using AutoMate.Triggers;
 
 namespace AutoMate.Triggers
 {
-	public class TriggerMarkup
+	public class TriggerMarkup : IAmlReader, IAmlWriter
 	{
 		public const string TrueValue = "YES";
 		public const string FalseValue = "NO";
@@ -217,10 +218,11 @@ namespace AutoMate.Triggers
 
 		/// <summary>
 		/// Writes only the non-default state: YES when reverse is false, NO when it is true. The
-		/// default state leaves any existing value in place.
+		/// default state leaves the attribute out.
 		/// </summary>
 		public virtual void Set(string name, bool value, bool reverse)
 		{
+			this.Unset(name);
 			if (reverse)
 			{
 				if (!value)
@@ -262,6 +264,180 @@ namespace AutoMate.Triggers
 		public virtual void Set(string name, bool value)
 		{
 			this.Set(name, value, false);
+		}
+
+		public virtual long GetLong(string name)
+		{
+			long res;
+			if (!long.TryParse(this.GetString(name, false), out res))
+				throw new FormatException(name);
+			return res;
+		}
+
+		public virtual long GetLongDefault(string name, long defaultValue)
+		{
+			long res;
+			if (!long.TryParse(this.GetString(name, (string)null), out res))
+				return defaultValue;
+			return res;
+		}
+
+		public virtual uint GetUInteger(string name)
+		{
+			uint res;
+			if (!uint.TryParse(this.GetString(name, false), out res))
+				throw new FormatException(name);
+			return res;
+		}
+
+		public virtual uint GetUIntegerDefault(string name, uint defaultValue)
+		{
+			uint res;
+			if (!uint.TryParse(this.GetString(name, (string)null), out res))
+				return defaultValue;
+			return res;
+		}
+
+		public virtual string[] GetStringArray(string name, char delimiter)
+		{
+			return this.GetStringArrayDefault(name, delimiter, new string[0]);
+		}
+
+		/// <summary>
+		/// A missing or empty attribute gives defaultItems.
+		/// </summary>
+		public virtual string[] GetStringArrayDefault(string name, char delimiter, string[] defaultItems)
+		{
+			string val = this.GetString(name, (string)null);
+			if (string.IsNullOrEmpty(val))
+				return defaultItems;
+			return val.Split(delimiter);
+		}
+
+		public virtual string[] GetStringDateTimeArray(string name, char delimiter)
+		{
+			return this.GetStringDateTimeArrayDefault(name, delimiter, new string[0]);
+		}
+
+		/// <summary>
+		/// Items are stored in the invariant culture and come back in the current culture's form.
+		/// </summary>
+		public virtual string[] GetStringDateTimeArrayDefault(string name, char delimiter, string[] defaultItems)
+		{
+			string[] items = this.GetStringArrayDefault(name, delimiter, null);
+			if (items == null)
+				return defaultItems;
+			return items.Select(item => DateTime.Parse(item, CultureInfo.InvariantCulture).ToString(CultureInfo.CurrentCulture)).ToArray();
+		}
+
+		/// <summary>
+		/// Each Set*Default writer leaves the attribute out when the value equals the default, so
+		/// that the matching Get*Default reads the default back.
+		/// </summary>
+		public virtual void SetStringDefault(string name, string value, string defaultValue)
+		{
+			if (string.Equals(value, defaultValue))
+				this.Unset(name);
+			else
+				this.Set(name, value);
+		}
+
+		public virtual void SetEnumDefault(string name, Enum value, Enum defaultValue)
+		{
+			if (value.Equals(defaultValue))
+				this.Unset(name);
+			else
+				this.Set(name, value);
+		}
+
+		public virtual void SetIntegerDefault(string name, int value, int defaultValue)
+		{
+			this.SetStringDefault(name, value.ToString(), defaultValue.ToString());
+		}
+
+		public virtual void SetUInteger(string name, uint value)
+		{
+			this.Set(name, value.ToString());
+		}
+
+		public virtual void SetUIntegerDefault(string name, uint value, uint defaultValue)
+		{
+			this.SetStringDefault(name, value.ToString(), defaultValue.ToString());
+		}
+
+		public virtual void SetLong(string name, long value)
+		{
+			this.Set(name, value.ToString());
+		}
+
+		public virtual void SetLongDefault(string name, long value, long defaultValue)
+		{
+			this.SetStringDefault(name, value.ToString(), defaultValue.ToString());
+		}
+
+		public virtual void SetStringArray(string name, string[] array, char delimiter, bool writeEmpty)
+		{
+			this.Set(name, string.Join(delimiter.ToString(), array), writeEmpty);
+		}
+
+		public virtual void SetStringDateTimeArray(string name, string[] array, char delimiter, bool writeEmpty)
+		{
+			this.SetStringArray(name, array.Select(item => DateTime.Parse(item, CultureInfo.CurrentCulture).ToString(CultureInfo.InvariantCulture)).ToArray(), delimiter, writeEmpty);
+		}
+
+		string IAmlReader.GetStringDefault(string name, string defaultValue)
+		{
+			return this.GetString(name, defaultValue);
+		}
+
+		T IAmlReader.GetEnum<T>(string name, bool required)
+		{
+			return this.GetEnum<T>(name, required);
+		}
+
+		T IAmlReader.GetEnumDefault<T>(string name, T defaultValue)
+		{
+			return this.GetEnum<T>(name, (IConvertible)defaultValue);
+		}
+
+		bool IAmlReader.GetBooleanDefault(string name, bool defaultValue)
+		{
+			return this.GetBoolean(name, defaultValue);
+		}
+
+		int IAmlReader.GetInteger(string name)
+		{
+			return this.GetInt(name);
+		}
+
+		int IAmlReader.GetIntegerDefault(string name, int defaultValue)
+		{
+			return this.GetInt(name, defaultValue);
+		}
+
+		void IAmlWriter.SetString(string name, string value, bool writeEmpty)
+		{
+			this.Set(name, value, writeEmpty);
+		}
+
+		void IAmlWriter.SetEnum(string name, Enum value)
+		{
+			this.Set(name, value);
+		}
+
+		void IAmlWriter.SetBoolean(string name, bool value)
+		{
+			this.Set(name, value);
+		}
+
+		void IAmlWriter.SetBooleanDefault(string name, bool value, bool defaultValue)
+		{
+			this.Set(name, value, defaultValue);
+		}
+
+		void IAmlWriter.SetInteger(string name, int value)
+		{
+			this.Set(name, value);
 		}
 	}
 }
