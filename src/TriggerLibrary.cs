@@ -261,8 +261,9 @@ namespace AutoMate.Triggers
 			trigger.Library = this;
 			TriggerMap.Add(attribute.Id, trigger);
 			// Dictionary.Add throws if another trigger already uses the same construct type or
-			// license id, or if Construct or LicenseId is null.
-			TriggerConstructMap.Add(attribute.Construct, trigger);
+			// license id, or if LicenseId is null. A trigger without a construct registers too.
+			if (attribute.Construct != null)
+				TriggerConstructMap.Add(attribute.Construct, trigger);
 			TriggerLicenseIdMap.Add(attribute.LicenseId, trigger);
 			if (attribute.Binder != null)
 				BinderMap.Add(attribute.Binder, trigger);

@@ -10,12 +10,21 @@ using Xunit;
 
 namespace AutoMate.Triggers.Tests
 {
+	/// <summary>
+	/// A host's library that loads nothing by itself.
+	/// </summary>
+	internal class EmptyLibrary : TriggerLibrary
+	{
+		public string Help { get { return HelpFilePath; } }
+
+		public Trigger Load(Type type)
+		{
+			return LoadTriggerDefinition(type);
+		}
+	}
+
 	public class ProductTests
 	{
-		private class EmptyLibrary : TriggerLibrary
-		{
-			public string Help { get { return HelpFilePath; } }
-		}
 
 		[Fact]
 		public void EnumHelpersReadTheMarkupAttributeAndResources()
