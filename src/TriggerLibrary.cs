@@ -192,9 +192,7 @@ namespace AutoMate.Triggers
 				return null;
 
 			Trigger trigger = BinderMap[binder.GetType()];
-			string id = GetTag(trigger);
-			TriggerMarkup tagline = TriggerMarkup.CreateFromTriggerId(id);
-			tagline.Trigger = trigger;
+			TriggerMarkup tagline = CreateTagline(trigger);
 			if (copyContents)
 				binder.Save(tagline);
 			return tagline;
