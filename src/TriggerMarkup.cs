@@ -16,7 +16,7 @@ namespace AutoMate.Triggers
 
 		private TriggerMarkup()
 		{
-			P = new Dictionary<string, string>(StringComparer.InvariantCultureIgnoreCase);
+			Parameters = new Dictionary<string, string>(StringComparer.InvariantCultureIgnoreCase);
 		}
 
 		/// <summary>
@@ -45,7 +45,7 @@ namespace AutoMate.Triggers
 			XmlElement element = doc.DocumentElement;
 			TriggerId = element.Name.ToLower();
 			foreach (XmlAttribute attribute in element.Attributes)
-				P[attribute.Name] = attribute.Value;
+				Parameters[attribute.Name] = attribute.Value;
 		}
 
 		public string GetMarkup()
@@ -53,7 +53,7 @@ namespace AutoMate.Triggers
 			XmlDocument doc = new XmlDocument();
 			doc.LoadXml("<" + TriggerId.ToUpperInvariant() + "/>");
 			XmlElement element = doc.DocumentElement;
-			foreach (KeyValuePair<string, string> pair in P)
+			foreach (KeyValuePair<string, string> pair in Parameters)
 			{
 				var attr = doc.CreateAttribute(pair.Key.ToUpperInvariant());
 				attr.Value = pair.Value;
@@ -66,17 +66,17 @@ namespace AutoMate.Triggers
 		public string TriggerId { get; private set; }
 		public Trigger Trigger { get; internal set; }
 
-		protected Dictionary<string, string> P { get; set; }
+		protected Dictionary<string, string> Parameters { get; set; }
 
 		public virtual bool Has(string name)
 		{
-			return P.ContainsKey(name);
+			return Parameters.ContainsKey(name);
 		}
 
 		public virtual void Unset( string name )
 		{
 			if ( this.Has( name ))
-				P.Remove(name);
+				Parameters.Remove(name);
 		}
 		
 		/// <summary>
@@ -93,14 +93,14 @@ namespace AutoMate.Triggers
 					return string.Empty;
 			}
 
-			return P[name];
+			return Parameters[name];
 		}
 
 		public virtual string GetString(string name, string defValue)
 		{
 			if (!this.Has(name))
 				return defValue;
-			return P[name];
+			return Parameters[name];
 		}
 
 		public virtual T GetEnum<T>(string name)
@@ -213,7 +213,7 @@ namespace AutoMate.Triggers
 		{
 			this.Unset(name);
 			if(writeWhitespace || !String.IsNullOrWhiteSpace(value))
-				P[name] = value;
+				Parameters[name] = value;
 		}
 
 		/// <summary>
