@@ -20,13 +20,13 @@ namespace AutoMate.Triggers
 		public static string GetParameter(this Enum e)
 		{
 			Type enumType = e.GetType();
-			System.Reflection.FieldInfo[] fields = enumType.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public);
+			FieldInfo[] fields = enumType.GetFields(BindingFlags.Static | BindingFlags.Public);
 
-			foreach (FieldInfo pi in fields)
+			foreach (FieldInfo fi in fields)
 			{
-				if (pi.GetValue(e).Equals(e))
+				if (fi.GetValue(e).Equals(e))
 				{
-					EnumMarkupAttribute[] atts = (EnumMarkupAttribute[])pi.GetCustomAttributes(typeof(EnumMarkupAttribute), false);
+					EnumMarkupAttribute[] atts = (EnumMarkupAttribute[])fi.GetCustomAttributes(typeof(EnumMarkupAttribute), false);
 					if (atts == null || atts.Length < 1)
 						return null;
 
@@ -41,15 +41,15 @@ namespace AutoMate.Triggers
 			Type enumType = e.GetType();
 			FieldInfo[] fields = enumType.GetFields(BindingFlags.Static | BindingFlags.Public);
 
-			foreach (FieldInfo pi in fields)
+			foreach (FieldInfo fi in fields)
 			{
-				if (pi.GetValue(e).Equals(e))
+				if (fi.GetValue(e).Equals(e))
 				{
-					EnumMarkupAttribute[] atts = (EnumMarkupAttribute[])pi.GetCustomAttributes(typeof(EnumMarkupAttribute), false);
+					EnumMarkupAttribute[] atts = (EnumMarkupAttribute[])fi.GetCustomAttributes(typeof(EnumMarkupAttribute), false);
 					if (atts == null || atts.Length < 1)
 						return null;
 
-					return EnumMarkupAttribute.GetLabel(pi, atts[0]);
+					return EnumMarkupAttribute.GetLabel(fi, atts[0]);
 				}
 			}
 			return null;
@@ -76,8 +76,8 @@ namespace AutoMate.Triggers
 			FieldInfo[] fields = enumType.GetFields(BindingFlags.Static | BindingFlags.Public);
 
 			foreach (var fi in fields)
-				if ((int)fi.GetValue(enumType) == ord)
-					return (T)fi.GetValue(enumType);
+				if ((int)fi.GetValue(null) == ord)
+					return (T)fi.GetValue(null);
 
 			return GetDefault<T>();
 		}
@@ -105,7 +105,7 @@ namespace AutoMate.Triggers
 					continue;
 
 				if (atts[0].Parameter.Equals(parameter, comparison) )
-					return (T)fi.GetValue(enumType);
+					return (T)fi.GetValue(null);
 			}
 
 			return GetDefault<T>();
@@ -121,7 +121,7 @@ namespace AutoMate.Triggers
 			FieldInfo[] fields = enumType.GetFields(BindingFlags.Static | BindingFlags.Public);
 			if (fields.Length < 1)
 				return default(T);
-			return (T)fields[0].GetValue(enumType);
+			return (T)fields[0].GetValue(null);
 		}
 
 		private static string GetDisplayString(FieldInfo fi, EnumMarkupAttribute[] a)
@@ -137,8 +137,8 @@ namespace AutoMate.Triggers
 		/// </summary>
 		public static IDictionary ExtractAsDictionary(Type type, params IConvertible[] selectedValues)
 		{
-			var dictType = typeof(Dictionary<,>).GetGenericTypeDefinition().MakeGenericType(type, typeof(string));
-			IDictionary d = (IDictionary)(Activator.CreateInstance(dictType));
+			var dictType = typeof(Dictionary<,>).MakeGenericType(type, typeof(string));
+			IDictionary d = (IDictionary)Activator.CreateInstance(dictType);
 			FieldInfo[] fields = type.GetFields(BindingFlags.Static | BindingFlags.Public);
 
 			foreach (var fi in fields)
