@@ -45,7 +45,7 @@ namespace AutoMate.Triggers
 		public abstract Icon TriggerIcon32 { get; }
 		public abstract Icon TriggerIcon48 { get; }
 		public abstract Icon TriggerIcon64 { get; }
-		public virtual HelpTopics HelpTopic { get { return 0; } }
+		public virtual HelpTopics HelpTopic { get { return HelpTopics.None; } }
 		
 		public TriggerLibrary Library { get; internal set; }
 
