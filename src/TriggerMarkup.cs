@@ -158,7 +158,7 @@ namespace AutoMate.Triggers
 		/// </summary>
 		public virtual bool GetBoolean(ITriggerContext context, string name, bool reverse)
 		{
-			var val = this.GetString(name, (string)null);
+			var val = this.GetString(name, null);
 			if (val == null)
 				return reverse;
 
@@ -277,7 +277,7 @@ namespace AutoMate.Triggers
 		public virtual long GetLongDefault(string name, long defaultValue)
 		{
 			long res;
-			if (!long.TryParse(this.GetString(name, (string)null), out res))
+			if (!long.TryParse(this.GetString(name, null), out res))
 				return defaultValue;
 			return res;
 		}
@@ -293,7 +293,7 @@ namespace AutoMate.Triggers
 		public virtual uint GetUIntegerDefault(string name, uint defaultValue)
 		{
 			uint res;
-			if (!uint.TryParse(this.GetString(name, (string)null), out res))
+			if (!uint.TryParse(this.GetString(name, null), out res))
 				return defaultValue;
 			return res;
 		}
@@ -308,7 +308,7 @@ namespace AutoMate.Triggers
 		/// </summary>
 		public virtual string[] GetStringArrayDefault(string name, char delimiter, string[] defaultItems)
 		{
-			string val = this.GetString(name, (string)null);
+			string val = this.GetString(name, null);
 			if (string.IsNullOrEmpty(val))
 				return defaultItems;
 			return val.Split(delimiter);
