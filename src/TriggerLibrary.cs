@@ -111,11 +111,7 @@ namespace AutoMate.Triggers
 		{
 			TriggerMarkup tagline = TriggerMarkup.CreateFromXml(aml);
 
-			IBinder binder = this.CreateAndInitializeBinder(tagline);
-			if (binder == null)
-				return null;
-
-			return binder;
+			return this.CreateAndInitializeBinder(tagline);
 		}
 
 		public IBinder CreateAndInitializeBinder(TriggerConstruct construct)
@@ -171,7 +167,7 @@ namespace AutoMate.Triggers
 			// defaults rather than stored values.
 			TriggerMarkup tagline = TriggerMarkup.CreateFromTriggerId(trigger.SupportedAmlId);
 			tagline.Trigger = trigger;
-			IBinder binder = (IBinder)System.Activator.CreateInstance(attribute.Binder);
+			IBinder binder = (IBinder)Activator.CreateInstance(attribute.Binder);
 			binder.Suite = Suite;
 			binder.Load(tagline);
 			return binder;
@@ -272,7 +268,7 @@ namespace AutoMate.Triggers
 		{
 			get
 			{
-				return System.IO.Directory.GetParent(Assembly.GetExecutingAssembly().Location).FullName;
+				return Directory.GetParent(Assembly.GetExecutingAssembly().Location).FullName;
 			}
 		}
 
