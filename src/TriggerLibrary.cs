@@ -330,10 +330,10 @@ namespace AutoMate.Triggers
 			ActiveTriggerLicenseIds.Clear();
 			if ( !string.IsNullOrWhiteSpace(triggerLicenseIds) )
 			{
-				foreach( var ltid in  triggerLicenseIds.Split( new string[]{Environment.NewLine}, StringSplitOptions.RemoveEmptyEntries ))
+				foreach( var licenseId in  triggerLicenseIds.Split( new string[]{Environment.NewLine}, StringSplitOptions.RemoveEmptyEntries ))
 				{
-					if ( !ActiveTriggerLicenseIds.ContainsKey(ltid) )
-					    ActiveTriggerLicenseIds.Add( ltid, true );
+					if ( !ActiveTriggerLicenseIds.ContainsKey(licenseId) )
+					    ActiveTriggerLicenseIds.Add( licenseId, true );
 				}
 			}
 		}
