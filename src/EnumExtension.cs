@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using AutoMate.Utilities.UI.Attributes;
-using System.Diagnostics.CodeAnalysis;
 
 using static System.StringComparison;
 

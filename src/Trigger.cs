@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using AutoMate.Constructs.v11;
 using AutoMate.Resources.Triggers;
-using AutoMate.Utilities.UI.Attributes;
 using AutoMate.Utilities.v11;
 
 namespace AutoMate.Triggers

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Text;
 using System.Xml;
-using AutoMate.Constructs.v11;
-using AutoMate.Triggers;
 
 namespace AutoMate.Triggers
 {
