@@ -164,8 +164,7 @@ namespace AutoMate.Triggers
 
 			// Starts from an empty tagline that carries only the id, so the binder loads its
 			// defaults rather than stored values.
-			TriggerMarkup tagline = TriggerMarkup.CreateFromTriggerId(trigger.SupportedAmlId);
-			tagline.Trigger = trigger;
+			TriggerMarkup tagline = CreateTagline(trigger);
 			IBinder binder = (IBinder)Activator.CreateInstance(attribute.Binder);
 			binder.Suite = Suite;
 			binder.Load(tagline);
